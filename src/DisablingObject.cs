@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DisablingObject : MonoBehaviour {
+
+	public void Disable()
+    {
+        gameObject.SetActive(false);
+    }
+}

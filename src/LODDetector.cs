@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class LODDetector : PlayerDetector {
+
+    void OnEnable()
+    {
+        OnPlayerExit.Invoke();
+    }
+}

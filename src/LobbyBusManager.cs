@@ -140,7 +140,7 @@ public class LobbyBusManager : MonoBehaviour
 		get
 		{
 			List<int> list = new List<int> { 1, 1 }; //0 & 1
-			for (int i = 1; i < _Instance.teloletsCount; i++)
+			for (int i = 2; i < _Instance.teloletsCount; i++)
 			{
 				list.Add(EasySaveManager.IsTeloletUnlocked(i) ? 1 : 0); //2
 

@@ -43,10 +43,13 @@ public class MiscManager : MonoBehaviour {
             switch (type)
             {
                 case eLogType.TYPE_WARNING:
+                    Debug.LogWarning(obj);
                     break;
                 case eLogType.TYPE_ERROR:
+                    Debug.LogError(obj);
                     break;
                 default:
+                    Debug.Log(obj);
                     break;
             }
         }

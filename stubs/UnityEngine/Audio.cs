@@ -1,0 +1,67 @@
+// Stand-in for the Unity engine (UnityEngine): audio (AudioSource, AudioClip, AudioListener). Nothing is heard; each play/stop is printed as a "[sound]" line.
+using System;
+
+namespace UnityEngine
+{
+    public class AudioClip : Object
+    {
+        public int samples { get; private set; }
+        public int channels { get; private set; }
+        public int frequency { get; private set; }
+        public float length => frequency > 0 ? (float)samples / frequency : 0f;
+
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
+            new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+    }
+
+    public class AudioSource : Behaviour
+    {
+        float _volume = 1f;
+        [NonSerialized] bool playing;
+        [NonSerialized] float startedAt;
+
+        public AudioClip clip { get; set; }
+        public float volume { get => _volume; set => _volume = Math.Clamp(value, 0f, 1f); }
+        public float pitch { get; set; } = 1f;
+        public bool loop { get; set; }
+        public bool mute { get; set; }
+
+        // Playing until the clip's length (at this pitch) has passed in real time, or for ever when looping.
+        public bool isPlaying =>
+            playing && clip != null && (loop || (Time.unscaledTime - startedAt) * Math.Abs(pitch) < clip.length);
+
+        public void Play()
+        {
+            if (clip == null) return;
+            playing = true;
+            startedAt = Time.unscaledTime;
+            Engine.Log("[sound] play " + clip.name + " (" + gameObject.name + ")" + (loop ? " loop" : "") + (mute || volume == 0f ? " muted" : ""));
+        }
+
+        public void Stop()
+        {
+            if (clip != null) Engine.Log("[sound] stop " + clip.name + " (" + gameObject.name + ")");
+            playing = false;
+        }
+
+        public void Pause()
+        {
+            if (isPlaying) Engine.Log("[sound] pause " + clip.name + " (" + gameObject.name + ")");
+            playing = false;
+        }
+
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
+        {
+            if (clip != null) Engine.Log("[sound] one shot " + clip.name + " (" + gameObject.name + ")" + (mute || volume * volumeScale == 0f ? " muted" : ""));
+        }
+    }
+
+    public class AudioListener : Behaviour
+    {
+        static float _volume = 1f;
+        static AudioListener() { Engine.Resetting += () => { _volume = 1f; pause = false; }; }
+
+        public static float volume { get => _volume; set => _volume = Math.Clamp(value, 0f, 1f); }
+        public static bool pause { get; set; }
+    }
+}

@@ -144,6 +144,7 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            foreach (var go in Objects.ToArray()) if (go && go.transform.parent == null) DestroyNow(go);
             Objects.Clear(); Invokes.Clear(); coroutines.Clear(); destroyQueue.Clear(); pendingWake.Clear();
             Logs.Clear(); Errors.Clear();
             Suspend = 0; AssetDepth = 0; BuildingScene = null; QuitRequested = false;

@@ -1,0 +1,6 @@
+// Placeholder: the scene owner replaces this file.
+public static partial class Scenes
+{
+    static void Splash() { }
+    static void Home() { }
+}

@@ -47,12 +47,13 @@ public static class Program
             case "hold": Hold(Key(w[1]), Seconds(w[2])); break;
             case "gas": Hold(KeyCode.UpArrow, Seconds(w[1])); break;
             case "brake": Hold(KeyCode.DownArrow, Seconds(w[1])); break;
+            case "drag": Drag(Seconds(w[1]), Seconds(w[2])); break;
             case "wait": Engine.Advance(Seconds(w[1])); break;
             case "show": Console.WriteLine(Show(Find(w[1]))); break;
             case "call": Call(w[1], w[2], w.Skip(3).ToArray()); Engine.Frame(); break;
             case "focus": Engine.Send("OnApplicationFocus", w[1] == "on"); Engine.Frame(); break;
             case "quit": Application.Quit(); break;
-            default: Console.WriteLine("! commands: tap, toggle, key, hold, gas, brake, wait, show, call, focus, quit"); break;
+            default: Console.WriteLine("! commands: tap, toggle, drag, key, hold, gas, brake, wait, show, call, focus, quit"); break;
         }
     }
 
@@ -63,6 +64,23 @@ public static class Program
         Input.PressKey(key);
         Engine.Advance(seconds);
         Input.ReleaseKey(key);
+        Engine.Frame();
+    }
+
+    /// A finger drawn across the screen by (dx, dy) pixels over ten frames.
+    static void Drag(float dx, float dy)
+    {
+        var at = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        Input.SetTouches(new Touch { position = at, phase = TouchPhase.Began });
+        Engine.Frame();
+        var step = new Vector2(dx / 10f, dy / 10f);
+        for (int i = 0; i < 10; i++)
+        {
+            at += step;
+            Input.SetTouches(new Touch { position = at, deltaPosition = step, phase = TouchPhase.Moved });
+            Engine.Frame();
+        }
+        Input.SetTouches(new Touch { position = at, phase = TouchPhase.Ended });
         Engine.Frame();
     }
 
@@ -96,6 +114,7 @@ public static class Program
             .First(x => x.Name == method && x.GetParameters().Length == args.Length);
         var values = m.GetParameters().Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i])
             : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
-        m.Invoke(m.IsStatic ? null : target, values);
+        var result = m.Invoke(m.IsStatic ? null : target, values);
+        if (m.ReturnType != typeof(void)) Console.WriteLine("= " + Convert.ToString(result, CultureInfo.InvariantCulture));
     }
 }

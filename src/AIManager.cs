@@ -99,6 +99,7 @@ public class AIManager : MonoBehaviour
 
     public static void AssignAIRemoval()
     {
+        UnityAdsManager.videoFinish -= _Instance.Recycle;
         UnityAdsManager.videoFinish += _Instance.Recycle;
     }
     public static void ResignAIRemoval()
@@ -111,6 +112,7 @@ public class AIManager : MonoBehaviour
         var ai = FindObjectsOfType<AIWheelDrive>();
         for (int i = 0; i < ai.Length; i++)
         {
+            ai[i].CancelRecycle();
             ai[i].Recycle();
         }
 

@@ -62,9 +62,9 @@ public class AISpawner : PlayerDetector
                 wpBackup = new List<Waypoint>(this.wp);
             }
 
-            // This overlap test reads _wp and so consumes one waypoint, and the spawn below
-            // consumes another; the checked point is not the one used.
-            if (Physics.CheckSphere(_wp.transform.position, 5, mask))
+            // One point per round: the overlap test checks the point the car is placed at.
+            var wp = _wp;
+            if (Physics.CheckSphere(wp.transform.position, 5, mask))
             {
                 Debug.Log("overlap");
             }
@@ -73,7 +73,6 @@ public class AISpawner : PlayerDetector
                 var ai = AIManager.AI;
                 if (ai != null)
                 {
-                    var wp = _wp;
                     ai.transform.position = wp.transform.position;
                     ai.transform.LookAt(wp.Next.transform.position);
                     ai.waypoint = wp.Next;

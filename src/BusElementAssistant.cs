@@ -241,6 +241,7 @@ public class BusElementAssistant : MonoBehaviour
     public GameObject lampuMundur;
 
     bool emergency = false;
+    int gearDirection = 1;
 
     public int teloletCount = 0;
 
@@ -257,7 +258,7 @@ public class BusElementAssistant : MonoBehaviour
     {
         Shader.WarmupAllShaders();
 
-        Fuel = EasySaveManager.Fuel;
+        Fuel = Mathf.Min(EasySaveManager.Fuel, maxFuel);
         startPlayTime = System.DateTime.Now;
         if (totalChairLabel)
         {
@@ -268,6 +269,8 @@ public class BusElementAssistant : MonoBehaviour
 
     void Update()
     {
+        // The gear icon follows the car's direction: D forward, R in reverse.
+        if (vehicle.direction != gearDirection) { gearDirection = vehicle.direction; UIManager.ReverseGearIcon(); }
         CalculateDistance();
         // Consumption stops once fuel reaches zero, so the empty-fuel handling runs once until
         // fuel is raised again.

@@ -87,9 +87,9 @@ public class DaltarioAI : MonoBehaviour
         else
         {
 
-            // Full brake once speed reaches twice maximumSpeedInBrakeZone; with that value at 0
-            // the divide gives infinity or NaN, and Lerp clamps a positive infinity to 1.
-            brakeInput = Mathf.Lerp(0f, 1f, (carController.speed - maximumSpeedInBrakeZone) / maximumSpeedInBrakeZone);
+            // Full brake once speed reaches twice maximumSpeedInBrakeZone; with that value at 0 it
+            // is a full brake (dividing by it would give NaN at a standstill).
+            brakeInput = Mathf.Lerp(0f, 1f, maximumSpeedInBrakeZone > 0f ? (carController.speed - maximumSpeedInBrakeZone) / maximumSpeedInBrakeZone : 1f);
 
         }
 
@@ -118,7 +118,7 @@ public class DaltarioAI : MonoBehaviour
         else
         {
             if (!carController.changingGear)
-                gasInput = Mathf.Lerp(1f, 0f, carController.speed / maximumSpeedInBrakeZone);
+                gasInput = Mathf.Lerp(1f, 0f, maximumSpeedInBrakeZone > 0f ? carController.speed / maximumSpeedInBrakeZone : 1f);
             else
                 gasInput = 0f;
         }

@@ -40,7 +40,7 @@ public class LoadingManager : MonoBehaviour
                 // "50.00".
                 progressValue.text = (asyncOp.progress * 100).ToString("N2");
             }
-            yield return asyncOp;
+            yield return null;
         }
     }
 }

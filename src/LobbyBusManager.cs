@@ -315,10 +315,9 @@ public class LobbyBusManager : MonoBehaviour
 
 	public void UpdateUnlockedTeloletLabel()
 	{
-		// Starts at 1 for the free item 0. Item 1 is also free, but this count only adds it when
-		// the save reports it unlocked.
-		int ct = 1;
-		for (int i = 1; i < teloletsCount; i++)
+		// Starts at 2 for the free items 0 and 1.
+		int ct = 2;
+		for (int i = 2; i < teloletsCount; i++)
 		{
 			if (EasySaveManager.IsTeloletUnlocked(i)) ct++;
 		}

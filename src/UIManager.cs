@@ -421,10 +421,9 @@ public class UIManager : MonoBehaviour
 
     public void BuyEmptyFuel()
     {
-        // The result of UseMoney is not checked, so the fuel is given even when the purchase
-        // fails.
-        MoneyManager.UseMoney(emptyFuelPrice);
-        HideEmptyFuel();
+        // Too little money keeps the panel and the empty tank.
+        if (MoneyManager.UseMoney(emptyFuelPrice))
+            HideEmptyFuel();
     }
 
     public void HideEmptyFuel()

@@ -1,6 +1,7 @@
-// Stand-in for the Unity engine (UnityEngine.Events): UnityAction delegates and UnityEvent lists of runtime listeners.
+// Stand-in for the Unity engine (UnityEngine.Events): UnityAction delegates and UnityEvent lists of runtime and persistent (scene) listeners; UnityEventTools (UnityEditor.Events) adds the latter.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.Events
 {
@@ -11,11 +12,13 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         [NonSerialized] readonly List<Delegate> calls = new List<Delegate>();
+        // A scene's (inspector) listeners: called first, kept by RemoveAllListeners, as in Unity.
+        [NonSerialized] internal readonly List<Delegate> persistent = new List<Delegate>();
 
         internal void Add(Delegate call) { if (call != null) calls.Add(call); }
         internal void Remove(Delegate call) { calls.RemoveAll(d => d.Equals(call)); }
         // Listeners added or removed while invoking take effect from the next Invoke.
-        internal Delegate[] Calls() => calls.ToArray();
+        internal Delegate[] Calls() => persistent.Concat(calls).ToArray();
 
         public void RemoveAllListeners() { calls.Clear(); }
     }
@@ -34,5 +37,15 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call) { Add(call); }
         public void RemoveListener(UnityAction<T0> call) { Remove(call); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Calls()) a(arg0); }
+    }
+}
+
+namespace UnityEditor.Events
+{
+    /// The editor's way to add a scene's (persistent) listener; scenes built in code use it.
+    public static class UnityEventTools
+    {
+        public static void AddPersistentListener(UnityEngine.Events.UnityEvent e, UnityEngine.Events.UnityAction call) => e.persistent.Add(call);
+        public static void AddPersistentListener<T0>(UnityEngine.Events.UnityEvent<T0> e, UnityEngine.Events.UnityAction<T0> call) => e.persistent.Add(call);
     }
 }

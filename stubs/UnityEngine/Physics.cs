@@ -199,7 +199,8 @@ namespace UnityEngine
             }
             foreach (var kv in pairs)
             {
-                if (now.ContainsKey(kv.Key) || !kv.Value.trigger) continue;
+                // As in Unity, a collider disabled, deactivated or destroyed inside a trigger sends no exit.
+                if (now.ContainsKey(kv.Key) || !kv.Value.trigger || !Takes(kv.Value.a, ~0) || !Takes(kv.Value.b, ~0)) continue;
                 Send(kv.Value.a, "OnTriggerExit", kv.Value.b);
                 Send(kv.Value.b, "OnTriggerExit", kv.Value.a);
             }

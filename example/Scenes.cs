@@ -12,6 +12,8 @@ public static partial class Scenes
 
     public static void Register()
     {
+        // The project's collision matrix: the passengers' layer (9) passes through the zones (Ignore Raycast).
+        Physics.IgnoreLayerCollision(9, 2);
         Engine.RegisterScene("Splash", Splash);
         Engine.RegisterScene("Home", Home);
         Engine.RegisterScene("Loading", Loading);

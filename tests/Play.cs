@@ -16,6 +16,7 @@ public abstract class Play : IDisposable
         Engine.Reset();
         Engine.DataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         if (!registered) { Scenes.Register(); registered = true; }
+        UnityEngine.Random.InitState(1);
     }
 
     /// Loads a scene as the game does and runs the loop for a while.

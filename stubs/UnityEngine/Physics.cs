@@ -171,6 +171,10 @@ namespace UnityEngine
             return true;
         }
 
+        // The project's layer collision matrix: pairs of layers whose colliders pass through each other.
+        static readonly bool[,] ignored = new bool[32, 32];
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) => ignored[layer1, layer2] = ignored[layer2, layer1] = ignore;
+
         internal static void Step()
         {
             float dt = Time.fixedDeltaTime;
@@ -183,8 +187,8 @@ namespace UnityEngine
             for (int i = 0; i < live.Count; i++)
                 for (int j = i + 1; j < live.Count; j++)
                 {
-                    if (!Overlap(boxes[i], boxes[j])) continue;
                     Collider a = live[i], b = live[j];
+                    if (ignored[a.gameObject.layer, b.gameObject.layer] || !Overlap(boxes[i], boxes[j])) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!trigger && a.transform.root == b.transform.root) continue; // parts of one body do not collide
                     if (a.GetInstanceID() > b.GetInstanceID()) (a, b) = (b, a);

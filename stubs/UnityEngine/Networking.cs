@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine, UnityEngine.Networking): WWW, WWWForm, UnityWebRequest, DownloadHandlerBuffer. Real HTTP through one static HttpClient on the thread pool.
+// Stand-in for the Unity engine (UnityEngine, UnityEngine.Networking): WWW, WWWForm, UnityWebRequest, DownloadHandlerBuffer. Real HTTP through one static HttpClient; the loop's time is simulated, so a request waits for its reply and is done when the coroutine next looks.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -85,7 +85,7 @@ namespace UnityEngine
                 error = r.netError ?? (r.code >= 400 ? r.code + " " + r.reason : null);
                 Thread.MemoryBarrier();
                 done = true;
-            });
+            }).Wait();
         }
 
         byte[] bytes = new byte[0];
@@ -150,7 +150,7 @@ namespace UnityEngine.Networking
                 op.progress = 1f;
                 Thread.MemoryBarrier();
                 op.isDone = true;
-            });
+            }).Wait();
             return op;
         }
 

@@ -108,7 +108,7 @@ public static class Program
 
     static void Call(string typeName, string method, string[] args)
     {
-        var type = typeof(GameManager).Assembly.GetType(typeName) ?? throw new ArgumentException("no component " + typeName);
+        var type = typeof(GameManager).Assembly.GetTypes().FirstOrDefault(t => t.FullName == typeName || t.Name == typeName) ?? throw new ArgumentException("no component " + typeName);
         var target = UnityEngine.Object.FindObjectOfType(type) ?? throw new ArgumentException("no " + typeName + " in the scenes");
         var m = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
             .First(x => x.Name == method && x.GetParameters().Length == args.Length);

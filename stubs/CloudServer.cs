@@ -23,9 +23,6 @@ public class CloudServer
 
     public int Port { get; private set; }
     public string BaseUrl { get { return "http://127.0.0.1:" + Port + "/"; } }
-    public string UploadUrl { get { return BaseUrl + "upload"; } }
-    public string DownloadUrl { get { return BaseUrl + "download"; } }
-    public string TestUrl { get { return BaseUrl + "test"; } }
 
     public IReadOnlyDictionary<string, Entry> Saves { get { lock (saves) return new Dictionary<string, Entry>(saves, saves.Comparer); } }
 

@@ -86,7 +86,6 @@ namespace GooglePlayGames
             user = new PlayGamesLocalUser(this);
         }
 
-        public IReadOnlyDictionary<string, double> AchievementProgress { get { return progress; } }
         public IReadOnlyDictionary<string, int> AchievementSteps { get { return steps; } }
         public IReadOnlyDictionary<string, long> Scores { get { return scores; } }
 

@@ -16,7 +16,6 @@ public static class LocalNotification
         public long Delay { get; internal set; }
         public long Repeat { get; internal set; }
         public NotificationExecuteMode ExecuteMode { get; internal set; }
-        public DateTime FiresAt { get { return ScheduledAt.AddSeconds(Delay); } }
     }
 
     static readonly Dictionary<int, Notification> scheduled = new Dictionary<int, Notification>();

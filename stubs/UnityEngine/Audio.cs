@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): audio (AudioSource, AudioClip, AudioListener). Nothing is heard; each play/stop is printed as a "[sound]" line.
+// Stand-in for the Unity engine (UnityEngine): audio (AudioSource, AudioClip). Nothing is heard; each play/stop is printed as a "[sound]" line.
 using System;
 
 namespace UnityEngine
@@ -44,24 +44,6 @@ namespace UnityEngine
             playing = false;
         }
 
-        public void Pause()
-        {
-            if (isPlaying) Engine.Log("[sound] pause " + clip.name + " (" + gameObject.name + ")");
-            playing = false;
-        }
 
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-        {
-            if (clip != null) Engine.Log("[sound] one shot " + clip.name + " (" + gameObject.name + ")" + (mute || volume * volumeScale == 0f ? " muted" : ""));
-        }
-    }
-
-    public class AudioListener : Behaviour
-    {
-        static float _volume = 1f;
-        static AudioListener() { Engine.Resetting += () => { _volume = 1f; pause = false; }; }
-
-        public static float volume { get => _volume; set => _volume = Math.Clamp(value, 0f, 1f); }
-        public static bool pause { get; set; }
     }
 }

@@ -18,16 +18,12 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float unscaledDeltaTime { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time - Engine.LevelLoadTime;
         public static int frameCount { get; internal set; }
     }
 
     public class YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction { internal readonly float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-    public sealed class WaitForSecondsRealtime : YieldInstruction { internal readonly float seconds; public WaitForSecondsRealtime(float time) { seconds = time; } }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -35,8 +31,6 @@ namespace UnityEngine
         public bool MoveNext() => keepWaiting;
         public void Reset() { }
     }
-    public class WaitUntil : CustomYieldInstruction { readonly Func<bool> p; public WaitUntil(Func<bool> predicate) { p = predicate; } public override bool keepWaiting => !p(); }
-    public class WaitWhile : CustomYieldInstruction { readonly Func<bool> p; public WaitWhile(Func<bool> predicate) { p = predicate; } public override bool keepWaiting => p(); }
 
     public class AsyncOperation : YieldInstruction
     {
@@ -329,7 +323,6 @@ namespace UnityEngine
             switch (co.waitingOn)
             {
                 case WaitForSeconds _: return Time.time + 1e-5f >= co.resumeAt;
-                case WaitForSecondsRealtime _: return Time.unscaledTime + 1e-5f >= co.resumeAt;
                 case Coroutine other: return other.done;
                 case AsyncOperation op: return op.isDone;
                 default: return Time.frameCount >= co.resumeFrame;
@@ -349,7 +342,6 @@ namespace UnityEngine
                 co.waitingOn = y;
                 co.resumeFrame = Time.frameCount + 1;
                 if (y is WaitForSeconds w) co.resumeAt = Time.time + w.seconds;
-                else if (y is WaitForSecondsRealtime r) co.resumeAt = Time.unscaledTime + r.seconds;
                 else if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
                 if (y is Coroutine other && other.done || y is AsyncOperation op && op.isDone) continue;
                 return;

@@ -41,11 +41,6 @@ namespace UnityEngine.SceneManagement
         static readonly List<(int index, LoadSceneMode mode, AsyncOperation op)> pending = new List<(int, LoadSceneMode, AsyncOperation)>();
         internal static SceneData ActiveData;
 
-        public static int sceneCount => loaded.Count;
-        public static int sceneCountInBuildSettings => Registered.Count;
-        public static Scene GetActiveScene() => new Scene(ActiveData);
-        public static bool SetActiveScene(Scene scene) { if (!scene.isLoaded) return false; ActiveData = scene.data; return true; }
-        public static Scene GetSceneAt(int index) => new Scene(loaded[index]);
         public static Scene GetSceneByName(string name) => new Scene(loaded.FirstOrDefault(s => s.name == name));
 
         // LoadScene is made at the end of the frame that asked for it, as in Unity.

@@ -26,7 +26,6 @@ namespace UnityEngine
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
         readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
-        readonly Dictionary<string, Vector2> scales = new Dictionary<string, Vector2>();
 
         public Shader shader;
 
@@ -40,13 +39,11 @@ namespace UnityEngine
             colors = new Dictionary<string, Color>(source.colors);
             textures = new Dictionary<string, Texture>(source.textures);
             offsets = new Dictionary<string, Vector2>(source.offsets);
-            scales = new Dictionary<string, Vector2>(source.scales);
         }
 
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
         public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
-        public Vector2 mainTextureScale { get => GetTextureScale("_MainTex"); set => SetTextureScale("_MainTex", value); }
 
         public void SetFloat(string name, float value) { floats[name] = value; }
         public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0f;
@@ -56,8 +53,6 @@ namespace UnityEngine
         public Texture GetTexture(string name) => textures.TryGetValue(name, out var v) ? v : null;
         public void SetTextureOffset(string name, Vector2 value) { offsets[name] = value; }
         public Vector2 GetTextureOffset(string name) => offsets.TryGetValue(name, out var v) ? v : new Vector2(0f, 0f);
-        public void SetTextureScale(string name, Vector2 value) { scales[name] = value; }
-        public Vector2 GetTextureScale(string name) => scales.TryGetValue(name, out var v) ? v : new Vector2(1f, 1f);
     }
 
     public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
@@ -294,7 +289,6 @@ namespace UnityEngine
         static Camera cached;
         static int cachedFrame = -1;
 
-        public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
         public float depth { get; set; }
@@ -344,7 +338,6 @@ namespace UnityEngine
         MinMaxCurve emissionRate = 10f;
 
         public bool isPlaying { get; private set; }
-        public int particleCount => stored.Length;
         public EmissionModule emission => new EmissionModule(this);
 
         public void Play(bool withChildren = true) { isPlaying = true; }
@@ -356,12 +349,6 @@ namespace UnityEngine
             Array.Copy(particles, stored, stored.Length);
         }
 
-        public int GetParticles(Particle[] particles)
-        {
-            int n = Math.Min(particles.Length, stored.Length);
-            Array.Copy(stored, particles, n);
-            return n;
-        }
 
         public struct Particle
         {

@@ -10,7 +10,6 @@ namespace UnityEngine
         float _alpha = 1f;
         public float alpha { get => _alpha; set => _alpha = Math.Clamp(value, 0f, 1f); }
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
     }
 }
 

@@ -26,7 +26,7 @@ public static class Blank
             }
     }
 
-    public static UnityEngine.Object Make(Type type, string name, Transform parent)
+    static UnityEngine.Object Make(Type type, string name, Transform parent)
     {
         if (type.Assembly == typeof(GameManager).Assembly)
             return UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault()

@@ -6,7 +6,6 @@ namespace TMPro
     public abstract class TMP_Text : MaskableGraphic
     {
         public virtual string text { get; set; } = "";
-        public float fontSize { get; set; } = 36f;
     }
 
     public class TextMeshProUGUI : TMP_Text { }

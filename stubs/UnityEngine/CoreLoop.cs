@@ -75,7 +75,6 @@ namespace UnityEngine
         static readonly List<GameObject> pendingWake = new List<GameObject>();
         internal static int Suspend, AssetDepth;
         internal static SceneData BuildingScene;
-        internal static float LevelLoadTime;
         internal static SceneData TargetScene => BuildingScene ?? SceneManager.ActiveData;
 
         public static void Log(string line)
@@ -143,7 +142,6 @@ namespace UnityEngine
             Logs.Clear(); Errors.Clear();
             Suspend = 0; AssetDepth = 0; BuildingScene = null; QuitRequested = false;
             Time.time = Time.fixedTime = Time.unscaledTime = Time.deltaTime = 0; Time.frameCount = 0; Time.timeScale = 1f;
-            LevelLoadTime = 0;
             SceneManager.Reset();
             Resetting?.Invoke();
         }

@@ -104,7 +104,7 @@ namespace UnityEngine.SceneManagement
                 foreach (var s in loaded.ToArray()) Unload(s);
             var data = new SceneData { name = Registered[index].name, buildIndex = index, loaded = true };
             loaded.Add(data);
-            if (mode == LoadSceneMode.Single || ActiveData == null) { ActiveData = data; Engine.LevelLoadTime = Time.time; }
+            if (mode == LoadSceneMode.Single || ActiveData == null) ActiveData = data;
             Engine.BuildingScene = data;
             Engine.Suspend++;
             try { Registered[index].build(); }

@@ -16,7 +16,6 @@ namespace UnityEngine.Events
         [NonSerialized] internal readonly List<Delegate> persistent = new List<Delegate>();
 
         internal void Add(Delegate call) { if (call != null) calls.Add(call); }
-        internal void Remove(Delegate call) { calls.RemoveAll(d => d.Equals(call)); }
         // Listeners added or removed while invoking take effect from the next Invoke.
         internal Delegate[] Calls() => persistent.Concat(calls).ToArray();
 
@@ -27,7 +26,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { Add(call); }
-        public void RemoveListener(UnityAction call) { Remove(call); }
         public void Invoke() { foreach (UnityAction a in Calls()) a(); }
     }
 
@@ -35,7 +33,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Calls()) a(arg0); }
     }
 }

@@ -280,7 +280,6 @@ namespace UnityEngine
 
     public class Projector : Behaviour
     {
-        public float nearClipPlane { get; set; } = 0.1f;
         public float farClipPlane { get; set; } = 100f;
     }
 
@@ -289,7 +288,6 @@ namespace UnityEngine
         static Camera cached;
         static int cachedFrame = -1;
 
-        public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
         public float depth { get; set; }
 

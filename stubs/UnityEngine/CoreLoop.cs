@@ -197,10 +197,8 @@ namespace UnityEngine
         // Awake and OnEnable for what has become active; held back while a scene or a clone is being built.
         internal static void Woken(GameObject go)
         {
-            if (Suspend > 0) { pendingWake.Add(go); return; }
-            var list = new List<GameObject> { go };
-            if (pendingWake.Count > 0 && BuildingScene == null) { list.InsertRange(0, pendingWake); pendingWake.Clear(); }
-            foreach (var g in list) Wake(g);
+            pendingWake.Add(go);
+            if (Suspend == 0) FlushWake();
         }
 
         static void Wake(GameObject go)

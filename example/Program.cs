@@ -29,6 +29,7 @@ public static class Program
             try { Run(line.Trim()); }
             catch (Exception e) { Console.WriteLine("! " + e.Message); }
         }
+        Application.Quit(); // the end of the input quits as `quit` does
         server.Stop();
         return 0;
     }

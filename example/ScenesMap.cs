@@ -47,6 +47,7 @@ public static partial class Scenes
         var a = Add<AudioSource>(name, parent);
         a.clip = AudioClip.Create(clip, 44100 * 3, 1, 44100, false);
         a.loop = true;
+        a.gameObject.AddComponent<AudioBehaviour>();
         return a;
     }
 
@@ -237,12 +238,14 @@ public static partial class Scenes
         var rccPath = Add<RCC_AIWaypointsContainer>("TrafficBusPath", root);
         rccPath.waypoints = loop.Select(w => w.transform).ToList();
         var busAI = aiBus.gameObject.AddComponent<DaltarioBusAI>();
+        busAI.carController = aiBus;
         busAI.waypointsContainer = rccPath;
         busAI.nextWaypointPassRadius = 8;
         busAI.vehicleLayer = 1 << 0;
         busAI.obstacleLayers = 1 << 0;
         var horn = aiBus.gameObject.AddComponent<AITelolet>();
         horn.audio = Add<AudioSource>("TrafficBus-Horn", aiBus.transform);
+        horn.audio.gameObject.AddComponent<AudioBehaviour>();
         horn.telolet = new[] { AudioClip.Create("AI_Telolet-1", 44100, 1, 44100, false), AudioClip.Create("AI_Telolet-2", 44100, 1, 44100, false) };
         aiBus.gameObject.AddComponent<EnabledBehaviour>().onEnabled.AddListener(() => horn.CanTelolet(true));
         aiBus.gameObject.AddComponent<DisabledBehaviour>().onDisabled.AddListener(() => horn.CanTelolet(false));
@@ -252,6 +255,7 @@ public static partial class Scenes
         car.FrontLeftWheelCollider = Add<WheelCollider>("TrafficCar-Wheel", car.transform);
         car.FrontLeftWheelCollider.transform.localPosition = new Vector3(-0.8f, 0.4f, 1.5f);
         var carAI = car.gameObject.AddComponent<DaltarioAI>();
+        carAI.carController = car;
         carAI.currentWaypoint = A(380);
         carAI.nextWaypointPassRadius = 8;
         carAI.limitSpeed = true;

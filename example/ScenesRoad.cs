@@ -66,6 +66,10 @@ public static partial class Scenes
         return anim;
     }
 
+    /// A looping clip of an animator's controller, held by the bool whileBool (empty: the entry state), with its events (time, function, parameter).
+    static AnimationClip Clip(string name, float length, string whileBool, params (float time, string function, object parameter)[] events) =>
+        new AnimationClip { name = name, length = length, whileBool = whileBool, events = events.Select(e => new AnimationEvent { time = e.time, functionName = e.function, parameter = e.parameter }).ToList() };
+
     static void Essential()
     {
         var shader = Shader.Find("Standard");
@@ -120,6 +124,7 @@ public static partial class Scenes
         bea.doorAnim = Add<Animator>("Door", bus.transform);
         bea.wiperAnim = Add<Animator>("Wiper", bus.transform);
         bea.wiperAnim.gameObject.AddComponent<WiperSound>();
+        bea.wiperAnim.clips.Add(Clip("Wipe", 1.2f, "BoolOn", (.3f, "WiperUp", null), (.9f, "WiperDown", null)));
         bea.lights = Obj("Lights", bus.transform);
         bea.lights.SetActive(false);
         bea.lightLeft = Add<Projector>("LightLeft", bea.lights.transform);
@@ -128,7 +133,7 @@ public static partial class Scenes
         bea.lightFlare2 = Obj("LightFlare2", bus.transform);
         bea.seinKiri = Obj("SeinKiri", bus.transform);
         bea.seinKanan = Obj("SeinKanan", bus.transform);
-        foreach (var sein in new[] { bea.seinKiri, bea.seinKanan }) { sein.AddComponent<Animator>(); sein.AddComponent<SeinSound>(); sein.SetActive(false); }
+        foreach (var sein in new[] { bea.seinKiri, bea.seinKanan }) { sein.AddComponent<Animator>().clips.Add(Clip("Blink", .8f, "", (0f, "Winker1", null), (.4f, "Winker2", null))); sein.AddComponent<SeinSound>(); sein.SetActive(false); }
         bea.lampuMundur = Obj("LampuMundur", bus.transform);
         bea.lampuMundur.SetActive(false);
         bea.sideMirror = Obj("SideMirror", bus.transform);
@@ -137,6 +142,8 @@ public static partial class Scenes
         bea.strobo = Obj("Strobo", bus.transform);
         var strobe = bea.strobo.AddComponent<StrobeLightController>();
         Add<ParticleSystem>("StrobeParticles", bea.strobo.transform);
+        bea.strobo.AddComponent<Animator>().clips.Add(Clip("Flash", .8f, "", (0f, "DisplayParticle", eStrobeSide.LEFT), (.15f, "HideParticle", eStrobeSide.LEFT),
+            (.4f, "DisplayParticle", eStrobeSide.RIGHT), (.55f, "HideParticle", eStrobeSide.RIGHT)));
         for (int i = 0; i < 3; i++) strobe.decalData.Add(new ParticleDecalData(new Vector3(-1.2f, 3.3f, 5f - i), .4f, Color.red));
         strobe.Mirror();
         bea.strobo.SetActive(false);

@@ -65,6 +65,9 @@ public class BusTests : Play
         float distance = BusElementAssistant.Distance;
         Do("gas 2");
         Assert.True(BusElementAssistant.Distance > distance);
+        float fuel = BusElementAssistant.Fuel;
+        Do("quit"); // the bus's OnDisable saves the session
+        Assert.Equal(fuel, ES2.Load<float>("lastfuel"));
         Assert.Empty(Engine.Errors);
     }
 
@@ -167,8 +170,9 @@ public class BusTests : Play
         Assert.True(Active("SupirIndicator"));
         Do("tap WiperButton");
         Assert.True(bus.wiperAnim.GetBool("BoolOn"));
-        Do("call WiperSound WiperUp"); // the wiper clip's event
+        Do("wait 1.2"); // the wiper clip's events
         Assert.Contains("[audio] play Wiper_Up", Engine.Logs);
+        Assert.Contains("[audio] play Wiper_Down", Engine.Logs);
 
         Do("tap LightButton");
         Assert.True(Active("Lights") && bus.lightLeft.farClipPlane == 50);
@@ -181,13 +185,16 @@ public class BusTests : Play
         Assert.True(Active("SeinKiri") && !Active("SeinKanan"));
         Do("tap HazardButton");
         Assert.True(Active("SeinKiri") && Active("SeinKanan"));
-        Do("call SeinSound Winker1");
+        Do("wait 0.8");
         Assert.Contains("[audio] play Winker_1", Engine.Logs);
+        Assert.Contains("[audio] play Winker_2", Engine.Logs);
         Do("tap SeinKananButton");
         Assert.True(!Active("SeinKiri") && Active("SeinKanan"));
 
         Do("tap StrobeButton");
-        Assert.True(Active("Strobo"));
+        Assert.True(Active("Strobo") && Active("StrobeParticles"));
+        Do("wait 0.2");
+        Assert.False(Active("StrobeParticles"));
         Do("tap AirBrakeButton");
         Assert.Contains("[audio] play Bus_Brake", Engine.Logs);
         Do("tap SpawnerButton");
@@ -217,6 +224,9 @@ public class BusTests : Play
         for (int i = 0; i < 4; i++) Do("tap CameraButton");
         Assert.Equal(RCC_Camera.CameraMode.TOP, RCC_Camera.MODE);
         Assert.True(Active("Dashboard") && Active("LightFlare1"));
+        int logged = Engine.Logs.Count;
+        Do("wait 1.2"); // the wiper still runs, silent outside the cabin
+        Assert.DoesNotContain(Engine.Logs.Skip(logged), l => l.StartsWith("[audio] play Wiper"));
         Assert.True(Active("MinimapCamera"));
         Assert.Empty(Engine.Errors);
     }

@@ -133,6 +133,8 @@ namespace UnityEngine
             if (QuitRequested) return;
             Send("OnApplicationQuit");
             QuitRequested = true;
+            // Then every object is disabled and destroyed: OnDisable, OnDestroy.
+            foreach (var go in Objects.ToArray()) if (go && go.transform.parent == null) DestroyNow(go);
         }
 
         public static void Reset()

@@ -49,7 +49,7 @@ public static class Program
             case "brake": Hold(KeyCode.DownArrow, Seconds(w[1])); break;
             case "drag": Drag(Seconds(w[1]), Seconds(w[2])); break;
             case "wait": Engine.Advance(Seconds(w[1])); break;
-            case "show": Console.WriteLine(Show(Find(w[1]))); break;
+            case "show": Console.WriteLine(Show(Find(w[1])) + ", at " + Find(w[1]).transform.position); break;
             case "call": Call(w[1], w[2], w.Skip(3).ToArray()); Engine.Frame(); break;
             case "focus": Engine.Send("OnApplicationFocus", w[1] == "on"); Engine.Frame(); break;
             case "quit": Application.Quit(); break;
@@ -90,7 +90,7 @@ public static class Program
         ?? throw new ArgumentException("no object named " + name);
 
     static GameObject Child(string list, int index) =>
-        Find(list).GetComponentsInChildren<Button>().Select(b => b.gameObject).ElementAt(index);
+        Find(list).GetComponentsInChildren<Button>(true).Select(b => b.gameObject).ElementAt(index);
 
     public static void Tap(GameObject go)
     {
@@ -109,12 +109,12 @@ public static class Program
     static void Call(string typeName, string method, string[] args)
     {
         var type = typeof(GameManager).Assembly.GetTypes().FirstOrDefault(t => t.FullName == typeName || t.Name == typeName) ?? throw new ArgumentException("no component " + typeName);
-        var target = UnityEngine.Object.FindObjectOfType(type) ?? throw new ArgumentException("no " + typeName + " in the scenes");
         var m = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
             .First(x => x.Name == method && x.GetParameters().Length == args.Length);
+        var target = m.IsStatic ? null : UnityEngine.Object.FindObjectOfType(type) ?? throw new ArgumentException("no " + typeName + " in the scenes");
         var values = m.GetParameters().Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i])
             : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
-        var result = m.Invoke(m.IsStatic ? null : target, values);
+        var result = m.Invoke(target, values);
         if (m.ReturnType != typeof(void)) Console.WriteLine("= " + Convert.ToString(result, CultureInfo.InvariantCulture));
     }
 }

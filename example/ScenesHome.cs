@@ -1,5 +1,6 @@
 // The garage side: "Splash" (the managers that outlive every scene, then "Home" loaded) and "Home"
-// (the garage: parts and their buy prompts, body, gift, cloud save, language, camera, navigation).
+// (the garage: a tab a part, each with its buy prompt; gift, cloud save, language, camera, navigation).
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
@@ -56,11 +57,13 @@ public static partial class Scenes
             a.btn = go.AddComponent<Button>();
             a.outlineElement = go.AddComponent<OutlineElement>();
         }).GetComponent<AccesoryButton>();
-        Transform List(string name) => Obj(name, ui, typeof(RectTransform)).transform;
-        RectTransform Outline(string name) => (RectTransform)Obj(name, ui, typeof(RectTransform)).transform;
-        GameObject Prompt(string part, eBuyType type, UnityAction buy)
+        // The customising panel: each part's list, outline and buy prompt on a panel of its own.
+        var panels = new[] { "Livery", "Velg", "Klakson", "Telolet", "FBumper", "RBumper", "Strobo", "Body" }.ToDictionary(p => p, p => Obj(p + "Panel", ui).transform);
+        Transform List(string part) => Obj(part + "List", panels[part], typeof(RectTransform)).transform;
+        RectTransform Outline(string part) => (RectTransform)Obj(part + "Outline", panels[part], typeof(RectTransform)).transform;
+        GameObject Prompt(string part, eBuyType type, UnityAction buy, string panel = null)
         {
-            var go = Obj(part + "Buy", ui);
+            var go = Obj(part + "Buy", panels[panel ?? part]);
             var b = Btn("Buy" + part, go.transform, buy).gameObject.AddComponent<LobbyBuyButton>();
             b.type = type;
             b.priceLabel = Add<Text>(part + "Price", b.transform);
@@ -69,10 +72,10 @@ public static partial class Scenes
         }
         (lbm.liveryBtnPrefab, lbm.velgBtnPrefab, lbm.klaksonBtnPrefab) = (Item("LiveryButton"), Item("VelgButton"), Item("KlaksonButton"));
         (lbm.teloletBtnPrefab, lbm.bumperPrefab, lbm.stroboBtnPrefab) = (Item("TeloletButton"), Item("BumperButton"), Item("StroboButton"));
-        (lbm.liveryList, lbm.velgList, lbm.klaksonList, lbm.teloletList) = (List("LiveryList"), List("VelgList"), List("KlaksonList"), List("TeloletList"));
-        (lbm.fBumperList, lbm.rBumperList, lbm.stroboList) = (List("FBumperList"), List("RBumperList"), List("StroboList"));
-        (lbm.liveryOutline, lbm.velgOutline, lbm.klaksonOutline, lbm.teloletOutline) = (Outline("LiveryOutline"), Outline("VelgOutline"), Outline("KlaksonOutline"), Outline("TeloletOutline"));
-        (lbm.fBumpOutline, lbm.rBumpOutline, lbm.stroboOutline) = (Outline("FBumperOutline"), Outline("RBumperOutline"), Outline("StroboOutline"));
+        (lbm.liveryList, lbm.velgList, lbm.klaksonList, lbm.teloletList) = (List("Livery"), List("Velg"), List("Klakson"), List("Telolet"));
+        (lbm.fBumperList, lbm.rBumperList, lbm.stroboList) = (List("FBumper"), List("RBumper"), List("Strobo"));
+        (lbm.liveryOutline, lbm.velgOutline, lbm.klaksonOutline, lbm.teloletOutline) = (Outline("Livery"), Outline("Velg"), Outline("Klakson"), Outline("Telolet"));
+        (lbm.fBumpOutline, lbm.rBumpOutline, lbm.stroboOutline) = (Outline("FBumper"), Outline("RBumper"), Outline("Strobo"));
         lbm.liveryBuyGO = Prompt("Livery", eBuyType.LIVERY, lbm.BuyLivery);
         lbm.velgBuyGo = Prompt("Velg", eBuyType.VELG, lbm.BuyVelg);
         lbm.klaksonBuyGO = Prompt("Klakson", eBuyType.KLAKSON, lbm.BuyKlakson);
@@ -80,31 +83,43 @@ public static partial class Scenes
         lbm.fBumperBuyGO = Prompt("FBumper", eBuyType.BUMPER, lbm.BuyFBumper);
         lbm.rBumperBuyGO = Prompt("RBumper", eBuyType.BUMPER, lbm.BuyRBumper);
         lbm.stroboBuyGO = Prompt("Strobo", eBuyType.STROBO, lbm.BuyStrobo);
-        lbm.sddBuyGO = Prompt("SDD", eBuyType.SDD, lbm.BuySDD);
-        lbm.teloletSetGO = Obj("TeloletSet", ui);
+        lbm.sddBuyGO = Prompt("SDD", eBuyType.SDD, lbm.BuySDD, "Body");
+        var telolet = panels["Telolet"];
+        lbm.teloletSetGO = Obj("TeloletSet", telolet);
         Btn("SetTeloletA", lbm.teloletSetGO.transform, () => lbm.SetTelolet(1));
         Btn("SetTeloletB", lbm.teloletSetGO.transform, () => lbm.SetTelolet(2));
         lbm.teloletSetGO.SetActive(false);
-        (lbm.teloletIndex1, lbm.teloletIndex2) = (Obj("TeloletA", ui), Obj("TeloletB", ui));
+        (lbm.teloletIndex1, lbm.teloletIndex2) = (Obj("TeloletA", telolet), Obj("TeloletB", telolet));
 
-        var bodyOutline = Outline("BodyOutline");
-        lbm.shdButton = Btn("SHD", ui, () => lbm.SetSDD(false)).gameObject.AddComponent<OutlineElement>();
-        lbm.sddButton = Btn("SDD", ui, () => lbm.SetSDD(true)).gameObject.AddComponent<OutlineElement>();
+        var body = panels["Body"];
+        var bodyOutline = Outline("Body");
+        lbm.shdButton = Btn("SHD", body, () => lbm.SetSDD(false)).gameObject.AddComponent<OutlineElement>();
+        lbm.sddButton = Btn("SDD", body, () => lbm.SetSDD(true)).gameObject.AddComponent<OutlineElement>();
         lbm.shdButton.outline = lbm.sddButton.outline = bodyOutline;
         lbm.sddLockedGO = Obj("SDDLock", lbm.sddButton.transform);
-        (lbm.shdInfo, lbm.shdBInfo, lbm.sddInfo) = (Obj("SHDInfo", ui), Obj("SHDBInfo", ui), Obj("SDDInfo", ui));
-        (lbm.shdTicket, lbm.sddTicket) = (Obj("SHDTicket", ui), Obj("SDDTicket", ui));
-        lbm.buttonSHDUpgrade = Btn("UpgradeSHD", ui, lbm.UpgradeSHD).gameObject;
+        (lbm.shdInfo, lbm.shdBInfo, lbm.sddInfo) = (Obj("SHDInfo", body), Obj("SHDBInfo", body), Obj("SDDInfo", body));
+        (lbm.shdTicket, lbm.sddTicket) = (Obj("SHDTicket", body), Obj("SDDTicket", body));
+        lbm.buttonSHDUpgrade = Btn("UpgradeSHD", body, lbm.UpgradeSHD).gameObject;
         var upgrade = lbm.buttonSHDUpgrade.AddComponent<LobbyBuyButton>();
         upgrade.type = eBuyType.SHD;
         upgrade.priceLabel = Add<Text>("UpgradePrice", upgrade.transform);
-        lbm.unlockedBus = Add<TextMeshProUGUI>("UnlockedBus", ui);
-        lbm.unlockedTelolet = Add<TextMeshProUGUI>("UnlockedTelolet", ui);
-        // The tabs and the close button of the customising panel.
-        Btn("LiveryTab", ui, lbm.UpdateUnlockedBusLabel);
-        Btn("TeloletTab", ui, lbm.UpdateUnlockedTeloletLabel);
-        Btn("BodyTab", ui, lbm.CheckSDDLocked);
-        Btn("CloseCustomize", ui, () => { lbm.ResetLivery(); lbm.ResetAccesories(); lbm.ResetSDD(); });
+        lbm.unlockedBus = Add<TextMeshProUGUI>("UnlockedBus", panels["Livery"]);
+        lbm.unlockedTelolet = Add<TextMeshProUGUI>("UnlockedTelolet", telolet);
+        // The tabs and the close button: each puts back the saved choices and closes every prompt;
+        // a tab then shows its part's panel alone (the livery's at first) and refreshes it.
+        void PutBack()
+        {
+            lbm.ResetLivery(); lbm.ResetAccesories(); lbm.ResetSDD();
+            foreach (var prompt in new[] { lbm.liveryBuyGO, lbm.velgBuyGo, lbm.klaksonBuyGO, lbm.teloletBuyGO, lbm.teloletSetGO }) prompt.SetActive(false);
+        }
+        var refresh = new Dictionary<string, UnityAction> { ["Livery"] = lbm.UpdateUnlockedBusLabel, ["Telolet"] = lbm.UpdateUnlockedTeloletLabel, ["Body"] = lbm.CheckSDDLocked };
+        foreach (var part in panels.Keys)
+        {
+            var tab = Btn(part + "Tab", ui, () => { PutBack(); foreach (var p in panels) p.Value.gameObject.SetActive(p.Key == part); });
+            if (refresh.TryGetValue(part, out var shown)) tab.onClick.AddListener(shown);
+            panels[part].gameObject.SetActive(part == "Livery");
+        }
+        Btn("CloseCustomize", ui, PutBack);
 
         var gift = Add<BusSimFreeGift>("FreeGift", ui);
         gift.giftAmount = 20000;

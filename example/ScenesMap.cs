@@ -150,6 +150,13 @@ public static partial class Scenes
 
         var pom = Detector<PomBehaviour>("SPBU", new Vector3(0, 0, 170), new Vector3(4, 4, 16), root, Quaternion.Euler(0, 0, 90));
         pom.checkIteration = 0.5f;
+        // The fuel tutorials: the gauge's before the station, the station's at it.
+        var tutBensin = Detector<TutorialTrigger>("Tutorial-Bensin", new Vector3(0, 0, 135), new Vector3(4, 4, 2), root);
+        tutBensin.triggerTag = "Player";
+        tutBensin.OnTrigger.AddListener(() => Live<TutorialManager>().BensinTutorial());
+        var tutSPBU = Detector<TutorialTrigger>("Tutorial-SPBU", new Vector3(0, 0, 160), new Vector3(4, 4, 2), root);
+        tutSPBU.triggerTag = "Player";
+        tutSPBU.OnTrigger.AddListener(() => Live<TutorialManager>().SPBUTutorial());
 
         var sign = Add<DisablingObject>("CheckPoint-Sign", new Vector3(-4, 0, 195), root);
         var check = Detector<CheckPoint>("CheckPoint", new Vector3(0, 0, 200), new Vector3(4, 4, 2), root);
@@ -227,6 +234,10 @@ public static partial class Scenes
         var town = Detector<TownDetector>("TownDetector", new Vector3(0, 0, 520), new Vector3(4, 4, 40), root);
         town.OnPlayerEnter.AddListener(town.LoadMap);
         town.OnPlayerExit.AddListener(town.RemovingMap);
+        // The road's end: the bus must reverse.
+        var tutMundur = Detector<TutorialTrigger>("Tutorial-Mundur", new Vector3(0, 0, 580), new Vector3(4, 4, 2), root);
+        tutMundur.triggerTag = "Player";
+        tutMundur.OnTrigger.AddListener(() => Live<TutorialManager>().MundurTutorial());
 
         // Traffic on the car controller, roots of their own as cars are: a bus answering telolets, and a car.
         var aiBus = Add<RCC_CarControllerV3>("TrafficBus", B(0).transform.position);

@@ -272,18 +272,22 @@ public static partial class Scenes
         spbu.priceLabel = Tmp("SPBUPriceLabel", spbu.amountGO.transform);
         Pay("SPBUFillButton", spbu.amountGO.transform, spbu.FillUp);
 
+        // The back key presses the pause button, or what a popup registers until it is answered.
+        var back = canvas.AddComponent<VeltaRo.AndroidBackButtonHandler>();
         var rate = Add<RateManager>("RateManager", canvas.transform);
         rate.androidLink = "market://details?id=com.example.bussim";
         rate.ratePopup = Obj("RatePopup", popups.transform);
         Hud("RateAgreeButton", rate.ratePopup.transform, rate.Agree);
         rate.noButton = Hud("RateNeverButton", rate.ratePopup.transform, rate.Never);
         Hud("RateLaterButton", rate.ratePopup.transform, rate.Later);
+        foreach (var answer in rate.ratePopup.GetComponentsInChildren<Button>()) UnityEventTools.AddPersistentListener(answer.onClick, back.ResetButton);
 
         // Options: opened by pause and on lost focus.
         var option = ui.optionGO = Obj("OptionPanel", popups.transform);
         var share = Add<ShareImage>("ShareImage", canvas.transform);
-        Hud("PauseButton", hud.transform, () => { ui.TogglePause(true); option.SetActive(true); });
-        Hud("ResumeButton", option.transform, () => { ui.TogglePause(false); option.SetActive(false); });
+        Button resume = null;
+        back.defaultButton = Hud("PauseButton", hud.transform, () => { ui.TogglePause(true); option.SetActive(true); back.RegisterActionButton(resume); });
+        resume = Hud("ResumeButton", option.transform, () => { ui.TogglePause(false); option.SetActive(false); back.ResetButton(); });
         Hud("ShareButton", option.transform, share.shareImage);
         Hud("HomeButton", option.transform, () => { ui.TogglePause(false); ui.ChangeScebe(1); });
         var quality = Obj("QualityToggles", option.transform).AddComponent<ToggleGroup>();

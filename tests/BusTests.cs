@@ -248,17 +248,20 @@ public class BusTests : Play
         tutorial.HalteTutorial();
         Assert.False(Active("TutHalte"));
 
-        tutorial.MundurTutorial();
-        Assert.Same(tutorial.tutGO, tutorial.gearScroll.transform.parent.parent);
-        Do("tap BrakeButton");
-        Assert.False(Active("TutMundur"));
+        // The map's triggers: before and at the fuel station, and the road's end, each shown once.
+        void At(float z) { BusElementAssistant.SpawnBus(new Vector3(0, 0, z), Quaternion.identity); Engine.Advance(1); }
+        foreach (var (z, panel, done) in new[] { (135, "TutBensin", "tap TutBensinOK"), (160, "TutSPBU", "tap TutSPBUOK"), (580, "TutMundur", "tap BrakeButton") })
+        {
+            At(z);
+            Assert.True(Active(panel));
+            if (z == 580) Assert.Same(tutorial.tutGO, tutorial.gearScroll.transform.parent.parent);
+            Do(done);
+            Assert.False(Active(panel));
+            At(z - 20);
+            At(z);
+            Assert.False(Active(panel));
+        }
         Assert.Same(tutorial.tutGO.parent, tutorial.gearScroll.transform.parent.parent);
-
-        tutorial.BensinTutorial();
-        Assert.True(Active("TutBensin"));
-        Do("tap TutBensinOK");
-        tutorial.BensinTutorial();
-        Assert.False(Active("TutBensin"));
         Assert.Empty(Engine.Errors);
     }
 

@@ -45,7 +45,7 @@ public class GarageTests : Play, IDisposable
     static string Shown(string name) => Program.Show(Program.Find(name));
     static int Saved(string key) => ES2.Exists(key) ? ES2.Load<int>(key) : -99;
     static LobbyBusManager Lobby => UnityEngine.Object.FindObjectOfType<LobbyBusManager>();
-    static AccesoryButton Item(string list, int i) => Program.Find(list).GetComponentsInChildren<AccesoryButton>()[i];
+    static AccesoryButton Item(string list, int i) => Program.Find(list).GetComponentsInChildren<AccesoryButton>(true)[i];
 
     /// Runs the loop until a web reply has come and done its work.
     static void Until(Func<bool> done)
@@ -84,6 +84,7 @@ public class GarageTests : Play, IDisposable
     {
         Garage();
         MoneyManager.GetMoney(price - 1);
+        Do($"tap {part}Tab");
         Do($"tap {list} {index}");
         Assert.True(Active(part + "Buy"));
         Do("tap Buy" + part);
@@ -122,6 +123,7 @@ public class GarageTests : Play, IDisposable
     public void ALockedRimIsPreviewedAndDroppedOnClose()
     {
         Garage();
+        Do("tap VelgTab");
         Do("tap VelgList 2");
         Assert.Equal(new Vector2(0.5f, 0), Lobby.velgMat.mainTextureOffset);
         Assert.Equal(0, EasySaveManager.Velg);
@@ -134,7 +136,9 @@ public class GarageTests : Play, IDisposable
     public void AHornPreviewPlaysAloneAndAFreeHornIsChosen()
     {
         Garage();
+        Do("tap TeloletTab");
         Do("tap TeloletList 0");
+        Do("tap KlaksonTab");
         Do("tap KlaksonList 1");
         Assert.Equal(new[] { "Klakson-2" }, AudioController.Playing);
         Assert.Equal(0, EasySaveManager.Klakson);
@@ -148,6 +152,7 @@ public class GarageTests : Play, IDisposable
     public void AnOwnedTeloletGoesToSlotAOrB()
     {
         Garage();
+        Do("tap TeloletTab");
         Do("tap TeloletList 1");
         Assert.False(Active("TeloletSet"));
         Assert.Equal("Telolet-2", AudioController.Playing.Last());
@@ -173,6 +178,7 @@ public class GarageTests : Play, IDisposable
         Assert.False(Active("FrontBumper"));
         Assert.Equal("None", Item("FBumperList", 0).label.text);
         MoneyManager.GetMoney(7500);
+        Do("tap FBumperTab");
         Do("tap FBumperList 1");
         Do("tap BuyFBumper");
         Assert.True(Active("FrontBumper"));
@@ -180,6 +186,7 @@ public class GarageTests : Play, IDisposable
         Do("tap FBumperList 0");
         Assert.False(Active("FrontBumper"));
         Assert.Equal(-1, EasySaveManager.FRONT_BUMPER);
+        Do("tap RBumperTab");
         Do("tap RBumperList 0");
         Assert.Equal(-1, Saved("rBumper"));
         Assert.Empty(Engine.Errors);
@@ -189,6 +196,7 @@ public class GarageTests : Play, IDisposable
     public void TheStrobeShowsOnlyWhenOwnedAndAcceptsNone()
     {
         Garage();
+        Do("tap StroboTab");
         Do("tap StroboList 1");
         Assert.False(Active("StrobeLight"));
         MoneyManager.GetMoney(10000);
@@ -234,7 +242,8 @@ public class GarageTests : Play, IDisposable
     public void BuyButtonsShowTheirPricesAndCountersReadOwnedOfTotal()
     {
         Garage();
-        foreach (var tap in new[] { "LiveryList 1", "VelgList 1", "KlaksonList 1", "TeloletList 2", "FBumperList 1", "RBumperList 1", "StroboList 1", "SDD" })
+        foreach (var tap in new[] { "LiveryList 1", "VelgTab", "VelgList 1", "KlaksonTab", "KlaksonList 1", "TeloletTab", "TeloletList 2", "FBumperTab", "FBumperList 1",
+            "RBumperTab", "RBumperList 1", "StroboTab", "StroboList 1", "BodyTab", "SDD" })
             Do("tap " + tap);
         Do("tap SHD");
         Assert.Equal(new[] { "15,000", "5,000", "3,000", "3,000", "7,500", "7,500", "10,000", "50,000", "25,000" },
@@ -243,8 +252,10 @@ public class GarageTests : Play, IDisposable
         Do("tap TeloletTab");
         Assert.Equal(("1/3", "2/4"), (Lobby.unlockedBus.text, Lobby.unlockedTelolet.text));
         MoneyManager.GetMoney(18000);
+        Do("tap LiveryTab");
         Do("tap LiveryList 1");
         Do("tap BuyLivery");
+        Do("tap TeloletTab");
         Do("tap TeloletList 2");
         Do("tap BuyTelolet");
         Do("tap LiveryTab");
@@ -301,8 +312,10 @@ public class GarageTests : Play, IDisposable
         Until(() => Active("TryAgain"));
         Assert.StartsWith("TryAgainLabel (active): Data not found", Shown("TryAgainLabel"));
         MoneyManager.GetMoney(7000);
+        Do("tap KlaksonTab");
         Do("tap KlaksonList 2");
         Do("tap BuyKlakson");
+        Do("tap TeloletTab");
         Do("tap TeloletList 2");
         Do("tap BuyTelolet");
         Do("tap Save");

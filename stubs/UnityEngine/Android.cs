@@ -7,15 +7,16 @@ namespace UnityEngine
 {
     public class AndroidJavaObject
     {
-        // The stand-in device, set and read by the start and tests (not Unity API).
-        public static readonly List<string> InstalledPackages = new List<string>();
+        // The stand-in device (not Unity API): its installed packages are the start's setting, a
+        // comma-separated list; the activities it started are read by tests.
+        public const string PackagesVariable = "INSTALLED_PACKAGES";
         public static readonly List<AndroidJavaObject> StartedActivities = new List<AndroidJavaObject>();
 
         static AndroidJavaObject currentActivity;
 
         static AndroidJavaObject()
         {
-            Engine.Resetting += () => { InstalledPackages.Clear(); StartedActivities.Clear(); currentActivity = null; };
+            Engine.Resetting += () => { StartedActivities.Clear(); currentActivity = null; };
         }
 
         readonly string className;
@@ -52,7 +53,8 @@ namespace UnityEngine
                     return null;
                 case "android.content.pm.PackageManager.getLaunchIntentForPackage":
                     // Android answers null for a package that is not installed.
-                    if (!InstalledPackages.Contains((string)args[0])) return null;
+                    var installed = (Environment.GetEnvironmentVariable(PackagesVariable) ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+                    if (!installed.Contains((string)args[0])) return null;
                     return new AndroidJavaObject("android.content.Intent", "android.intent.action.MAIN") { package = (string)args[0] };
             }
             throw new Exception("java.lang.NoSuchMethodError: no method " + methodName + " in " + className);

@@ -67,11 +67,9 @@ public class AIWheelDrive : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Sensor runs first so its avoidance steer can override ApplySteering only in the same
-        // frame when it runs after it; here ApplySteering runs second and replaces
-        // targetSteerAngle.
-        Sensor();
+        // Sensor runs after ApplySteering so its avoidance steer holds in the same frame.
         ApplySteering();
+        Sensor();
         CheckWaypointDistance();
         Drive();
     }

@@ -492,11 +492,12 @@ public class BusElementAssistant : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs at trip start. It clears only distance and seats; fuel and telolet count carry over.
+    /// Runs at trip start. It clears distance, seats and telolet count; fuel carries over.
     /// </summary>
     private void Reset()
     {
         totalDistance = 0;
+        teloletCount = 0;
         chairs.Reset();
     }
 

@@ -23,9 +23,9 @@ public class DaltarioAI2 : MonoBehaviour
         newsteer = (relativeVector.x / relativeVector.magnitude) * maxSteerAngle;
 
         Quaternion rot = Quaternion.LookRotation(relativeVector);
-        // Turn rate in degrees per second equals newsteer, so it is zero when facing the target
-        // and negative when it lies to the left.
-        transform.rotation = Quaternion.RotateTowards(transform.rotation, rot, Time.deltaTime * newsteer);
+        // Turn rate in degrees per second is the size of newsteer, so it is zero when facing the
+        // target.
+        transform.rotation = Quaternion.RotateTowards(transform.rotation, rot, Time.deltaTime * Mathf.Abs(newsteer));
     }
 
     void Drive()

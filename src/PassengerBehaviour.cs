@@ -62,7 +62,7 @@ public class PassengerBehaviour : MonoBehaviour {
                         } else {
                             isWalk = false;
                             anim.anim.SetBool("boolWalk", false);
-                            // End of the Next chain: take a chair.
+                            // End of the Next chain: take a chair if one is free.
                             SitOnBus();
                         }
                     } else {
@@ -154,6 +154,7 @@ public class PassengerBehaviour : MonoBehaviour {
 
 	public void SitOnBus () {
 		Transform a = BusElementAssistant.Chair();
+		if (a == null) return;
 		transform.position = a.position;
 		anim.Play(3);
 		// Same as a.forward. The passenger faces the way the chair faces and is parented to it.

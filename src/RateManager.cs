@@ -19,12 +19,15 @@ public class RateManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Shows the popup for every stored answer except "Already", including "Never" and "Later".
-	/// Instance must be set by Awake first.
+	/// Shows the popup unless the stored answer is "Already" or "Never"; after "Later" it counts
+	/// down first. Instance must be set by Awake first.
 	/// </summary>
 	public static void Check () {
 
-		if (PlayerPrefs.GetString ("Rate") != "Already") {
+		string rate = PlayerPrefs.GetString ("Rate");
+		if (rate == "Later") {
+			Instance.CountingDown (1);
+		} else if (rate != "Already" && rate != "Never") {
 			Instance.Ask();
 		}
 	}

@@ -126,7 +126,7 @@ public class WeatherManager : SkyManager
             CancelInvoke("SetTransition");
             FinishTransition();
         }
-        else if (blend / targetBlend > .7f && !almostFinish)
+        else if (Mathf.Abs(blend - (1 - targetBlend)) > .7f && !almostFinish)
         {
             SetAlmost();
         }

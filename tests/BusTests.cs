@@ -109,7 +109,9 @@ public class BusTests : Play
         Engine.Advance(4);
         Assert.Equal(eDAY_STATE.NIGHT, SkyManager.TimeState);
         Assert.True(lamp.activeSelf);
-        Engine.Advance(6);
+        Engine.Advance(2.5f);
+        Assert.True(lamp.activeSelf);   // dawn has begun, still short of 70%
+        Engine.Advance(3.5f);
         Assert.Equal(eDAY_STATE.DAY, SkyManager.TimeState);
         Assert.False(lamp.activeSelf);
 
@@ -304,6 +306,13 @@ public class BusTests : Play
         while (BusElementAssistant.ChairAvailable) { Assert.NotNull(BusElementAssistant.Chair()); seated++; }
         Assert.Equal(30 - limit, seated);
         Assert.Null(BusElementAssistant.Chair());
+        var late = AIManager.Passenger.Spawn(BusElementAssistant.Stair(0).transform.position, Quaternion.identity);
+        late.transform.SetParent(BusElementAssistant.Vehicle.transform);   // on the steps when the last seat went
+        late.GetOnBus();
+        Engine.Advance(4);
+        Assert.False(late.isWalk);      // stands at the top step
+        Assert.InRange(Vector3.Distance(BusElementAssistant.Stair(2).transform.position, late.transform.position), 0, .1f);
+        Assert.Empty(Engine.Errors);
         Assert.Equal(limit, chairs.availableChairs.Count);
         Assert.Equal(30 - limit, BusElementAssistant.TotalPassenger);
     }

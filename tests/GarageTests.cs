@@ -373,24 +373,24 @@ public class GarageTests : Play, IDisposable
         Assert.Empty(Engine.Errors);
     }
 
-    [Fact] // 14
-    public void TheRatePromptShowsAfterATripUntilAgreed()
+    [Theory] // 14
+    [InlineData("Agree", "Already")]
+    [InlineData("Never", "Never")]
+    public void TheRatePromptShowsAfterATripAgainFiveTripsAfterLaterUntilAgreedOrNever(string answer, string stored)
     {
         Garage();
         Road();
-        foreach (var (answer, stored) in new[] { ("Later", "Later"), ("Never", "Never"), ("Agree", "Already") })
+        for (int trip = 1; trip <= 7; trip++)
         {
             GameManager.EndTrip();
             Engine.Frame();
-            Assert.True(Active("RatePopup"));
-            Do($"tap Rate{answer}Button");
-            Assert.False(Active("RatePopup"));
-            Assert.Equal(stored, PlayerPrefs.GetString("Rate"));
+            Assert.Equal(trip == 1 || trip == 6, Active("RatePopup"));     // Later asks again five trips on
+            if (trip == 1) Do("tap RateLaterButton");
+            if (trip == 6) Do($"tap Rate{answer}Button");
         }
-        Assert.Contains("[url] market://details?id=com.example.bussim", Engine.Logs);
-        GameManager.EndTrip();
-        Engine.Frame();
         Assert.False(Active("RatePopup"));
+        Assert.Equal(stored, PlayerPrefs.GetString("Rate"));
+        Assert.Equal(answer == "Agree", Engine.Logs.Contains("[url] market://details?id=com.example.bussim"));
         Assert.Empty(Engine.Errors);
     }
 

@@ -204,7 +204,8 @@ public class RoadTests : Play
 
         Vehicle(first.sensor.position + first.transform.forward * 4);
         Engine.Advance(0.1f);
-        Assert.True(first.canAvoid ? first.avoiding : first.braking);
+        Assert.True(first.canAvoid && first.avoiding);
+        Assert.Equal(first.maxAngle * .5f, first.targetSteerAngle);     // the avoiding steer holds over the waypoint's
 
         AIManager._Instance.maxAI = 0;    // no more spawns: the two go back on their own
         Engine.Advance(16);
@@ -309,6 +310,9 @@ public class RoadTests : Play
         GameManager.EndTrip();
         Assert.Equal("1", Label("TeloletResult"));
         Assert.Equal("100", Label("TeloletBonusResult"));
+        Do("tap ResultCloseButton");    // the next trip counts its own
+        GameManager.EndTrip();
+        Assert.Equal("0", Label("TeloletResult"));
         Assert.Empty(Engine.Errors);
     }
 

@@ -42,7 +42,7 @@ public class TerminalBehaviour : TriggerCheckSpeed
     protected override void OnTriggerExit(Collider other)
     {
         base.OnTriggerExit(other);
-        BusElementAssistant.ToggleDoorButton(false);
+        if (other.CompareTag("Player")) BusElementAssistant.ToggleDoorButton(false);
     }
 
     protected override void SpeedBelowThreshold()

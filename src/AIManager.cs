@@ -127,10 +127,12 @@ public class AIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// These spawns do not count towards maxAI. Passing bus as true also allows index 1.
+    /// These spawns are not held back by maxAI, but they count while they drive, as each recycle
+    /// uncounts one. Passing bus as true also allows index 1.
     /// </summary>
     public static AIWheelDrive GetAI(bool bus = false)
     {
+        _Instance.spawnedAI++;
         int index = 0;
         if (!bus)
         {

@@ -121,7 +121,7 @@ public class CloudDataManager : MonoBehaviour
             www.SetRequestHeader("User-Agent", "runscope/0.1");
             yield return www.Send();
 
-            if (www.isNetworkError)
+            if (www.isNetworkError || www.isHttpError)
             {
                 Debug.Log(www.error);
             }
@@ -129,6 +129,7 @@ public class CloudDataManager : MonoBehaviour
             {
                 Debug.Log(www.downloadHandler.text + " Form upload complete!");
             }
+            www.Dispose();
         }
         else
         {
@@ -184,6 +185,7 @@ public class CloudDataManager : MonoBehaviour
                     }
                 }
             }
+            www.Dispose();
 
             loading.SetActive(false);
             saveBtn.interactable = true;
@@ -299,10 +301,11 @@ public class CloudDataManager : MonoBehaviour
 
     IEnumerator CloudDetail()
     {
-        StartCoroutine(RetrieveData());
-
-        while (cloudGameData == null)
-            yield return new WaitForSeconds(1);
+        // Waits for this fetch alone: a failed one shows nothing, not the last data.
+        cloudGameData = null;
+        yield return StartCoroutine(RetrieveData());
+        if (cloudGameData == null)
+            yield break;
 
         int busCount = 0;
         List<int> livery = cloudGameData.player_liveries;

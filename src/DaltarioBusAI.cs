@@ -26,10 +26,9 @@ public class DaltarioBusAI : RCC_AICarController
 
     void SetLayerMask()
     {
-        // Adding the masks acts as a bitwise OR only while obstacleLayers and vehicleLayer share
-        // no layer bits.
+        // Overtaking rays see both the obstacle and the vehicle layers.
         if (canOvertake)
-            layerMask = obstacleLayers + vehicleLayer;
+            layerMask = obstacleLayers | vehicleLayer;
         else
             layerMask = obstacleLayers;
     }
@@ -43,8 +42,8 @@ public class DaltarioBusAI : RCC_AICarController
         Vector3 fwdPos = transform.TransformDirection(new Vector3(0f, 0f, 1f));
 
         // Height comes from the front-left wheel collider, so rays run near wheel level. x and z
-        // come from localPosition.
-        Vector3 boxColliderCenter = new Vector3(transform.localPosition.x, carController.FrontLeftWheelCollider.transform.position.y, transform.localPosition.z);
+        // come from the bus's world position.
+        Vector3 boxColliderCenter = new Vector3(transform.position.x, carController.FrontLeftWheelCollider.transform.position.y, transform.position.z);
 
         RaycastHit hit;
         bool hitCenter = false;

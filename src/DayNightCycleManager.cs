@@ -41,7 +41,9 @@ public class DayNightCycleManager : MonoBehaviour
         adjust = 1.0f - minAmbient;
         dif = Mathf.Clamp01((dot - minAmbient) / adjust);
 
-        delta = maxAmbient - minAmbient * dif + minAmbient;
+        delta = (maxAmbient - minAmbient) * dif + minAmbient;
+
+        RenderSettings.ambientIntensity = delta;
     }
 
     private void SetAtmosphereThickness(float value)

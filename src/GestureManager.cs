@@ -60,7 +60,7 @@ public class GestureManager : MonoBehaviour
             Moving(deltaPos.normalized);
         }
 
-        if (!Input.GetMouseButton(0))
+        if (Input.GetMouseButtonUp(0))
         {
             End(Input.mousePosition);
         }

@@ -21,8 +21,8 @@ public class PomBehaviour : TriggerCheckSpeed
         Debug.Log(other.name + " " + other.tag);
         base.OnTriggerEnter(other);
 
-        // Adds a listener on every entry. The exit's RemoveAllListeners keeps these from stacking,
-        // but only when entries and exits pair up.
+        // One listener however many colliders enter; the exit's RemoveAllListeners clears it.
+        SPBUManager.EngineButton.onClick.RemoveAllListeners();
         SPBUManager.EngineButton.onClick.AddListener(() =>
         {
             if (!BusElementAssistant.Vehicle.engineStarting)

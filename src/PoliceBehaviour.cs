@@ -10,8 +10,8 @@ public class PoliceBehaviour : MonoBehaviour {
 
 	void Update () {
 		if (canMove) {
-			// No Time.deltaTime here, so speed is in units per frame.
-			transform.position = Vector3.MoveTowards(transform.position, target.transform.position, speed);
+			// speed is in units per second.
+			transform.position = Vector3.MoveTowards(transform.position, target.transform.position, speed * Time.deltaTime);
 			
 			targetRotation = target.transform.position;
 			targetRotation.y = transform.position.y;

@@ -62,14 +62,17 @@ public class SimpleAI : MonoBehaviour
             angularSpeed = waypoint.targetAngularSpeed;
 
             // Next may pick a different branch on each read. A dead end returns the car to the
-            // pool.
+            // pool at once, as its timer would.
             if (waypoint.Next != null)
             {
                 waypoint = waypoint.Next;
 
             }
             else
-                this.Recycle();
+            {
+                CancelRecycle();
+                Recycling();
+            }
         }
     }
 
@@ -100,7 +103,7 @@ public class SimpleAI : MonoBehaviour
         bool hitLeftAngleExtended = false;
 
         Vector3 fwdPos = transform.TransformDirection(new Vector3(0f, 0f, 1f));
-        Vector3 boxColliderCenter = new Vector3(transform.localPosition.x, transform.localPosition.y + 0.5f, transform.localPosition.z);
+        Vector3 boxColliderCenter = new Vector3(transform.position.x, transform.position.y + 0.5f, transform.position.z);
 
         Debug.DrawRay(boxColliderCenter, Quaternion.AngleAxis(25, transform.up) * fwdPos * (float)wideRayLength, Color.white);//wide left
         Debug.DrawRay(boxColliderCenter, Quaternion.AngleAxis(-25, transform.up) * fwdPos * (float)wideRayLength, Color.white);//wide right

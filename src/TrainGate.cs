@@ -47,6 +47,7 @@ public class TrainGate : MonoBehaviour
             {
                 train.SetActive(false);
                 isProcess = false;
+                UnityAdsManager.videoFinish -= SkipTrain;
             }
         }
     }
@@ -71,8 +72,9 @@ public class TrainGate : MonoBehaviour
             targetPos = leftPos.position;
         }
 
-        // Subscribed per crossing and removed in SkipTrain, so a video finished elsewhere also
-        // skips this train.
+        // Subscribed once per crossing and removed in SkipTrain or once the train has passed;
+        // until then a video finished elsewhere also skips this train.
+        UnityAdsManager.videoFinish -= SkipTrain;
         UnityAdsManager.videoFinish += SkipTrain;
 
         train.SetActive(true);

@@ -20,6 +20,7 @@ public class TutorialManager : MonoBehaviour
         // Moves the brake button under the tutorial overlay so it sits above the blocking layer
         // and can be tapped.
         brakeBtn.transform.SetParent(tutGO);
+        brakeBtn.onClick.RemoveAllListeners();
         brakeBtn.onClick.AddListener(() => { FinishTrafficLampTutorial(); });
         OnTrafficLamp.Invoke();
     }
@@ -38,6 +39,7 @@ public class TutorialManager : MonoBehaviour
     {
         if (halteTut) return;
         brakeBtn.transform.SetParent(tutGO);
+        brakeBtn.onClick.RemoveAllListeners();
         brakeBtn.onClick.AddListener(() => { FinishHalteTutorial(); });
         OnHalte.Invoke();
         Debug.Log("Halte Tutorial");
@@ -74,6 +76,7 @@ public class TutorialManager : MonoBehaviour
         // reverse tutorial.
         gearScroll.transform.parent.SetParent(tutGO);
         brakeBtn.transform.SetParent(tutGO);
+        brakeBtn.onClick.RemoveAllListeners();
         brakeBtn.onClick.AddListener(() => { FinishMundurTutorial(); });
         OnDeadEnd.Invoke();
     }

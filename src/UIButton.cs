@@ -13,12 +13,7 @@ public class UIButton : MonoBehaviour
     private void Awake()
     {
         btn = GetComponent<Button>();
-    }
-
-    private void OnEnable()
-    {
-        // Adds another listener on each enable and never removes it, so re-enabling the button
-        // plays the sound more than once.
+        // Added once, so a button enabled again still plays its sound once.
         btn.onClick.AddListener(() => { AudioController.Play(sfxID); });
     }
     #endregion

@@ -271,7 +271,11 @@ public class GarageTests : Play, IDisposable
         var camera = Program.Find("GarageCamera").transform;
         var bus = Program.Find("Bus").transform.position;
         var start = camera.position;
+        int ends = 0;
+        GestureManager.OnEnd += _ => ends++;
+        Engine.Advance(0.5f);           // no finger: no gesture ends
         Do("drag 100 0");
+        Assert.Equal(1, ends);          // once, when the finger lifts
         Assert.True(Vector3.Distance(start, camera.position) > 1f);
         Assert.Equal(Vector3.Distance(start, bus), Vector3.Distance(camera.position, bus), 3);
         Assert.Equal(start.y, camera.position.y, 3);
@@ -447,12 +451,16 @@ public class GarageTests : Play, IDisposable
         EasySaveManager.Distance = 1234;
         Garage();
         Do("tap Achievements");
+        Do("tap Achievements");
+        Do("tap Leaderboard");
         Assert.Contains(Engine.Logs, l => l.Contains("sign-in failed"));
         SignIn();
         Do("tap Achievements");
-        Assert.Contains("[play] achievements: none", Engine.Logs);
+        Assert.Single(Engine.Logs, l => l == "[play] achievements: none");     // once for the sign-in they waited for
+        Assert.Single(Engine.Logs, l => l.StartsWith("[play] leaderboards: "));
         Restart();
         Assert.True(GooglePlayGameServices.LoggedIn);
+        Assert.DoesNotContain(Engine.Logs, l => l.StartsWith("[play] achievements") || l.StartsWith("[play] leaderboards"));   // a later sign-in opens nothing
         Assert.Equal(1234, PlayGamesPlatform.Instance.Scores["YOUR_DISTANCE_LEADERBOARD_ID"]);
         MoneyManager.GetMoney(15000);
         Do("tap LiveryList 1");
@@ -493,6 +501,13 @@ public class GarageTests : Play, IDisposable
         Assert.Single(BannerView.Shown);
         Do("tap ResumeButton");
         Assert.Empty(BannerView.Shown);
+
+        var off = new GameObject("NoInterstitial");
+        off.SetActive(false);
+        var none = off.AddComponent<AdMobController>();
+        none.interstitialAdUnitId = "";
+        none.RequestInterstitial();     // an empty unit id makes no interstitial
+        none.CountIntertitial();        // and the count reaches it
         Assert.Empty(Engine.Errors);
     }
 
@@ -504,7 +519,16 @@ public class GarageTests : Play, IDisposable
         Assert.True(Active("ExitPopup"));
         Do("key Escape");
         Assert.False(Active("ExitPopup"));
-        Do("key Escape");
+        var second = new GameObject("SecondHandler");
+        second.SetActive(false);
+        second.AddComponent<AndroidBackButtonHandler>().defaultButton = Find<AndroidBackButtonHandler>().defaultButton;
+        second.SetActive(true);
+        Do("key Escape");               // one press, one click, however many handlers
+        Assert.True(Active("ExitPopup"));
+        Do("tap ExitNo");
+        AndroidBackButtonHandler.ActionButton = null;
+        Do("key Escape");               // nothing registered: nothing happens
+        Do("tap Exit");
         Do("tap ExitYes");
         Assert.True(Engine.QuitRequested);
         Assert.Empty(Engine.Errors);

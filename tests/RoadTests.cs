@@ -34,6 +34,14 @@ public class RoadTests : Play
     static string Label(string name) => Find(name).GetComponent<TMPro.TextMeshProUGUI>().text;
     static AIWheelDrive[] Traffic() => Object.FindObjectsOfType<AIWheelDrive>();
 
+    /// An object off the origin that traffic can be put under, as a pool's container.
+    static Transform Container()
+    {
+        var container = new GameObject("TrafficContainer").transform;
+        container.position = new Vector3(40, 0, 40);
+        return container;
+    }
+
     /// A box on the traffic's layer, standing in for a vehicle the test moves.
     static GameObject Vehicle(Vector3 at)
     {
@@ -165,7 +173,13 @@ public class RoadTests : Play
         BusElementAssistant.Fuel = BusElementAssistant.MaxFuel - 25;
         At(168);
         Assert.True(Active("SPBUWarning"));
+        var pom = Object.FindObjectOfType<PomBehaviour>();
+        int offs = 0;
+        pom.OnEngineOff.AddListener(() => offs++);
+        Vehicle(new Vector3(0, 0, 177));        // another car in the station too
+        Engine.Advance(0.1f);
         Do("tap PowerButton");
+        Assert.Equal(1, offs);
         Assert.False(car.engineRunning);
         Assert.True(Active("SPBUAmount"));
         Assert.Equal("25.00", Label("SPBUAmountLabel"));
@@ -208,9 +222,23 @@ public class RoadTests : Play
         Assert.Equal(first.maxAngle * .5f, first.targetSteerAngle);     // the avoiding steer holds over the waypoint's
 
         AIManager._Instance.maxAI = 0;    // no more spawns: the two go back on their own
+        Object.FindObjectOfType<AISpawner2>().Populate();   // placed past the cap, and counted while they drive
+        Assert.Equal(5, AIManager._Instance.spawnedAI);
         Engine.Advance(16);
+        Assert.Equal(3, Traffic().Length);
+        Engine.Advance(6);
         Assert.Empty(Traffic());
         Assert.Equal(0, AIManager._Instance.spawnedAI);
+
+        // The traffic bus in a container, overtaking with every layer: its rays see a car ahead.
+        var busAI = Object.FindObjectOfType<DaltarioBusAI>();
+        busAI.transform.SetParent(Container(), true);
+        (busAI.canOvertake, busAI.vehicleLayer, busAI.obstacleLayers) = (true, -1, -1);
+        busAI.enabled = false;
+        busAI.enabled = true;
+        Vehicle(busAI.transform.position + busAI.transform.forward * 6).transform.rotation = busAI.transform.rotation;
+        Engine.Advance(0.05f);
+        Assert.True(busAI.raycasting);
         Assert.Empty(Engine.Errors);
     }
 
@@ -289,6 +317,10 @@ public class RoadTests : Play
         Assert.False(crossing.isProcess);
         Assert.Equal(10, crossing.gate[0].transform.localPosition.y);
         Assert.Contains("[sound] stop Train_Warning (RailGate-Bell)", Engine.Logs);
+        int stops = Engine.Logs.Count(l => l == "[sound] stop Train_Warning (RailGate-Bell)");
+        UnityAdsManager.Instance.ShowRewardedAd();      // a video after the crossing skips no train
+        Engine.Advance(1);
+        Assert.Equal(stops, Engine.Logs.Count(l => l == "[sound] stop Train_Warning (RailGate-Bell)"));
         Assert.Empty(Engine.Errors);
     }
 
@@ -335,6 +367,18 @@ public class RoadTests : Play
         At(515, 4);
         Assert.True(Town());
         Assert.Single(Engine.SceneObjects, g => g.name == "SMG-JGJ");
+        var becak = Object.FindObjectOfType<DaltarioAI2>();
+        Assert.True(Vector3.Angle(becak.transform.forward, becak.wp.transform.position - becak.transform.position) < 1);   // it turns left to its waypoint
+
+        // The town car in a container: its rays see a car ahead, and it slows.
+        var townCar = Object.FindObjectOfType<SimpleAI>();
+        var container = Container();
+        townCar.transform.SetParent(container, true);
+        townCar.speed = 10;
+        Vehicle(townCar.transform.position + townCar.transform.forward * 5).transform.rotation = townCar.transform.rotation;
+        Engine.Advance(0.2f);
+        Assert.True(townCar.speed < 10);
+        Object.Destroy(container.gameObject);
         At(560, 4.9f);
         Assert.True(Town());
         Engine.Advance(0.2f);

@@ -30,12 +30,14 @@ namespace VeltaRo
         RewardBasedVideoAd rewardBasedVideo;
         bool rewardBasedEventHandlersSet;
 
-        bool appInstallAdLoaded;
+        volatile bool appInstallAdLoaded;
         NativeAppInstallAd appInstallAd;
         NativeContentAd contentAd;
 
         public AdMobNativeAdsContainer nativeAdContainer;
         public Text debug;
+        // Messages of the ad callbacks, which come on the ad SDK's thread, wait here for Update.
+        readonly System.Collections.Concurrent.ConcurrentQueue<string> debugQueue = new System.Collections.Concurrent.ConcurrentQueue<string>();
 
         public delegate void AdFailedEventHandler();
         public static AdFailedEventHandler adFailed;
@@ -108,8 +110,11 @@ namespace VeltaRo
 
         void Update()
         {
-            // Native ads load on a callback, so the UI update is moved to Update on the main
-            // thread.
+            // Ads call back on the SDK's thread, so the UI updates are moved to Update on the main
+            // thread. Throws if the debug Text is not assigned.
+            string s;
+            while (debugQueue.TryDequeue(out s))
+                debug.text = debug.text + s + "\n";
             if (appInstallAdLoaded)
             {
                 RetrieveAppInstallAd();
@@ -179,7 +184,6 @@ namespace VeltaRo
                 .Build();
             adLoader.OnAdFailedToLoad += HandleNativeAdFailedToLoad;
             adLoader.OnNativeAppInstallAdLoaded += HandleNativeAppInstallAdLoaded;
-            adLoader.OnNativeContentAdLoaded += HandleNativeContentAdLoaded;
             adLoader.OnNativeContentAdLoaded += HandleNativeContentAdLoaded;
             adLoader.LoadAd(new AdRequest.Builder().Build());
             ShowDebug("Request Native Ads");
@@ -256,7 +260,8 @@ namespace VeltaRo
 
         public void ShowInterstitial()
         {
-            if (interstitial.IsLoaded())
+            // Never made when the unit id is empty.
+            if (interstitial != null && interstitial.IsLoaded())
             {
                 interstitial.Show();
                 // Each interstitial can be shown only once, so a new one is requested at once.
@@ -351,13 +356,12 @@ namespace VeltaRo
         void DestroyAds()
         {
             bannerView.Destroy();
-            interstitial.Destroy();
+            if (interstitial != null) interstitial.Destroy();
         }
 
         void ShowDebug(string s)
         {
-            // Throws if the debug Text is not assigned.
-            debug.text = debug.text + s + "\n";
+            debugQueue.Enqueue(s);
         }
 
         #endregion

@@ -15,6 +15,12 @@ namespace VeltaRo
 
         public Button defaultButton;
 
+        /// <summary>
+        /// The frame of the last press handled, so one press clicks once whatever the number of
+        /// handlers.
+        /// </summary>
+        static int pressedFrame = -1;
+
         #region Monobehavior
         void Awake()
         {
@@ -23,8 +29,9 @@ namespace VeltaRo
 
         void Update()
         {
-            if (Input.GetKeyDown(KeyCode.Escape))
+            if (Input.GetKeyDown(KeyCode.Escape) && pressedFrame != Time.frameCount)
             {
+                pressedFrame = Time.frameCount;
                 OnBackButtonPressed();
             }
         }
@@ -34,8 +41,8 @@ namespace VeltaRo
         #region Helper
         private void OnBackButtonPressed()
         {
-            // Inactive or disabled buttons ignore the back key.
-            if (ActionButton.isActiveAndEnabled)
+            // Missing, destroyed, inactive or disabled buttons ignore the back key.
+            if (ActionButton != null && ActionButton.isActiveAndEnabled)
             {
                 ActionButton.onClick.Invoke();
             }

@@ -124,6 +124,8 @@ namespace VeltaRo
 
         public void ShowAchievements()
         {
+            // Shown once for the sign-in it waited for.
+            onLoggedIn -= this.ShowAchievements;
             if (LoggedIn)
             {
                 Social.ShowAchievementsUI();
@@ -137,6 +139,8 @@ namespace VeltaRo
 
         public void ShowLeaderboard()
         {
+            // Shown once for the sign-in it waited for.
+            onLoggedIn -= this.ShowLeaderboard;
             if (LoggedIn)
             {
                 Social.ShowLeaderboardUI();

@@ -23,7 +23,7 @@ namespace UnityEngine
     public static class Input
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
-        static bool mouseHeld, mouseDown;
+        static bool mouseHeld, mouseDown, mouseUp;
         static readonly List<Touch> touchList = new List<Touch>();
 
         static Input() { Engine.Resetting += Reset; }
@@ -31,7 +31,7 @@ namespace UnityEngine
         static void Reset()
         {
             held.Clear(); down.Clear(); touchList.Clear();
-            mouseHeld = mouseDown = false;
+            mouseHeld = mouseDown = mouseUp = false;
             mousePosition = Vector3.zero;
         }
 
@@ -42,6 +42,7 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetMouseButton(int button) => button == 0 && mouseHeld;
         public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
+        public static bool GetMouseButtonUp(int button) => button == 0 && mouseUp;
         public static Touch GetTouch(int index) => touchList[index];
 
         // The stand-in's own controls (not Unity API): what the start's typed commands and the tests press.
@@ -56,6 +57,7 @@ namespace UnityEngine
         {
             mousePosition = new Vector3(position.x, position.y, 0f);
             if (pressed && !mouseHeld) mouseDown = true;
+            if (!pressed && mouseHeld) mouseUp = true;
             mouseHeld = pressed;
         }
 
@@ -70,7 +72,7 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             down.Clear();
-            mouseDown = false;
+            mouseDown = mouseUp = false;
             touchList.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
             for (int i = 0; i < touchList.Count; i++)
                 touchList[i] = new Touch { position = touchList[i].position, deltaPosition = Vector2.zero, phase = TouchPhase.Stationary };

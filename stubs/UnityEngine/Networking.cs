@@ -155,5 +155,7 @@ namespace UnityEngine.Networking
         }
 
         public UnityWebRequestAsyncOperation Send() => SendWebRequest();
+
+        public void Dispose() { uploadData = null; downloadHandler = null; }
     }
 }

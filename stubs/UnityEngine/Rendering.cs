@@ -314,6 +314,7 @@ namespace UnityEngine
         static RenderSettings() { Clear(); Engine.Resetting += Clear; }
 
         public static Color ambientLight { get; set; }
+        public static float ambientIntensity { get; set; }
         public static Material skybox { get; set; }
         public static bool fog { get; set; }
         public static Color fogColor { get; set; }
@@ -322,6 +323,7 @@ namespace UnityEngine
         static void Clear()
         {
             ambientLight = new Color(0.212f, 0.227f, 0.259f, 1f);
+            ambientIntensity = 1f;
             skybox = null;
             fog = false;
             fogColor = new Color(0.5f, 0.5f, 0.5f, 1f);

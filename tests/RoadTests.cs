@@ -200,6 +200,13 @@ public class RoadTests : Play
     public void TrafficSpawnsUpToTheCapFollowsWaypointsMeetsObstaclesAndGoesBackAfter20s()
     {
         Road();
+        // The car, overtaking, standing with a car straight ahead: it stays braked.
+        var carAI = Object.FindObjectOfType<DaltarioAI>();
+        carAI.canOvertake = true;
+        Vehicle(carAI.transform.position + carAI.transform.forward * 6).transform.rotation = carAI.transform.rotation;
+        Engine.Advance(0.5f);
+        Assert.Equal((0f, 1f), (carAI.carController.gasInput, carAI.carController.brakeInput));
+
         AIManager._Instance.maxAI = 2;
         Do("gas 4");            // past the spawner at the start
         Engine.Advance(2);

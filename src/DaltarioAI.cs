@@ -172,9 +172,8 @@ public class DaltarioAI : MonoBehaviour
 
         Vector3 fwd = transform.TransformDirection(Vector3.forward);
 
-        // Rays start at the car's local x and z with the front wheel's world height, so they are
-        // only correct when the car has no parent offset.
-        Vector3 del = new Vector3(transform.localPosition.x, carController.FrontLeftWheelCollider.transform.position.y, transform.localPosition.z);
+        // Rays start at the car's world x and z with the front wheel's world height.
+        Vector3 del = new Vector3(transform.position.x, carController.FrontLeftWheelCollider.transform.position.y, transform.position.z);
 
         RaycastHit hit;
 

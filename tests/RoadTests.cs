@@ -200,8 +200,9 @@ public class RoadTests : Play
     public void TrafficSpawnsUpToTheCapFollowsWaypointsMeetsObstaclesAndGoesBackAfter20s()
     {
         Road();
-        // The car, overtaking, standing with a car straight ahead: it stays braked.
+        // The car in a container, overtaking, standing with a car straight ahead: it stays braked.
         var carAI = Object.FindObjectOfType<DaltarioAI>();
+        carAI.transform.SetParent(Container(), true);
         carAI.canOvertake = true;
         Vehicle(carAI.transform.position + carAI.transform.forward * 6).transform.rotation = carAI.transform.rotation;
         Engine.Advance(0.5f);
